@@ -119,6 +119,11 @@ namespace UserInfo
             //Start call to [Ext_Textbox.Text]
             try
             {
+                if (!string.IsNullOrEmpty(App_Class.phoneip))
+                {
+                    CiscoPhoneController.SendCommand(App_Class.phoneip, $"<CiscoIPPhoneExecute><ExecuteItem Priority=\"0\" URL=\"Dial:{Ext_Textbox.Text}\"/></CiscoIPPhoneExecute>");
+                    return;
+                }
                 ProcessStartInfo ci = new ProcessStartInfo($"CISCOTEL://{Ext_Textbox.Text}");
                 ci.UseShellExecute = true;
                 Process.Start(ci);
