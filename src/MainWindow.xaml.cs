@@ -102,7 +102,7 @@ namespace UserInfo
 
                 string query = App_Class.EscapeLdap(UserSearch_Textbox.Text);
 
-                string Search_By_Property = $"(&(objectCategory=person)(!(UserAccountControl:1.2.840.113556.1.4.803:=2))(|(ipphone=*{query}*)(samaccountname=*{query}*)(CN=*{query}*)(Title=*{query}*)(Department=*{query}*)(Office=*{query}*)(EmailAddress=*{query}*)))";
+                string Search_By_Property = $"(&(objectCategory=person)(!(UserAccountControl:1.2.840.113556.1.4.803:=2))(|(ipphone=*{query}*)(samaccountname=*{query}*)(CN=*{query}*)(Title=*{query}*)(Department=*{query}*)(physicalDeliveryOfficeName=*{query}*)(mail=*{query}*)))";
 
                 deSearch.Filter = Search_By_Property;
 
