@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Text;
 using System.Net;
+using System.Text.RegularExpressions;
 
 namespace UserInfo
 {
@@ -39,6 +40,12 @@ namespace UserInfo
                 }
             }
             return escaped.ToString();
+        }
+
+        public static string QuoteArg(string value)
+        {
+            //quote one command line argument: backslashes before a quote or the end are doubled, quotes escaped
+            return "\"" + Regex.Replace(value ?? "", @"(\\*)(""|\z)", m => m.Groups[1].Value + m.Groups[1].Value + (m.Groups[2].Value == "" ? "" : "\\\"")) + "\"";
         }
     }
 }

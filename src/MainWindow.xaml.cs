@@ -126,11 +126,14 @@ namespace UserInfo
                         uic.SearchResult = results[i];
                         UserList_StackPanel.Children.Add(uic);
                     }
+                    results.Dispose();
                 }
+                deSearch.Dispose();
+                entry.Dispose();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                MessageBox.Show(ex.Message, "Search");
             }
             UserSearch_Textbox.Text = "";
             UserSearch_Textbox.Focus();

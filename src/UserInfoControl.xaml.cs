@@ -97,7 +97,10 @@ namespace UserInfo
                         item.Tag = results[i];
                         Computers_Combobox.Items.Add(item);
                     }
+                    results.Dispose();
                 }
+                deSearch.Dispose();
+                entry.Dispose();
                 Computers_Combobox.SelectedIndex = 0;
             }
         }
@@ -188,14 +191,14 @@ namespace UserInfo
                 {
                     if (Computers_Combobox.Text != "")
                     {
-                        Process.Start(@"\\fileserver.example\tech\IXBETIA_Tools\VNC Viewers\vncviewer.exe", $"{Computers_Combobox.Text} -user {App_Class.networkCredential.UserName} -password {App_Class.networkCredential.Password} -config P:\\options.vnc");
+                        Process.Start(@"\\fileserver.example\tech\IXBETIA_Tools\VNC Viewers\vncviewer.exe", $"{Computers_Combobox.Text} -user {App_Class.QuoteArg(App_Class.networkCredential.UserName)} -password {App_Class.QuoteArg(App_Class.networkCredential.Password)} -config P:\\options.vnc");
                     }
                 }
                 else
                 {
                     if (Computers_Combobox.Text != "")
                     {
-                        Process.Start(@"\\fileserver.example\tech\IXBETIA_Tools\VNC Viewers\vncviewer.exe", $"{Computers_Combobox.Text} -user {App_Class.networkCredential.UserName} -password {App_Class.networkCredential.Password}");
+                        Process.Start(@"\\fileserver.example\tech\IXBETIA_Tools\VNC Viewers\vncviewer.exe", $"{Computers_Combobox.Text} -user {App_Class.QuoteArg(App_Class.networkCredential.UserName)} -password {App_Class.QuoteArg(App_Class.networkCredential.Password)}");
                     }
                 }
             }
@@ -280,12 +283,6 @@ namespace UserInfo
             tmpText.Text += "Email: " + Email_Textbox.Text + Environment.NewLine;
         }
 
-        private void Commands_ComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
-        {
-            if (Commands_ComboBox.SelectedItem != null)
-                Run_Command(((ComboBoxItem)Commands_ComboBox.SelectedItem)?.Tag?.ToString());
-        }
-
         private void Commands_ComboBox_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.Key == Key.Return && Commands_ComboBox.SelectedItem != null)
@@ -323,6 +320,7 @@ namespace UserInfo
                     }
                     break;
                 case "CAD":
+                    if (Computers_Combobox.SelectedItem == null) { break; }
                     Process.Start("mmc.exe", $"DSA.msc \"/RDN={((SearchResult)((ComboBoxItem)Computers_Combobox.SelectedItem).Tag).Properties["DistinguishedName"][0].ToString().Replace(",DC=torrilix,DC=com", "")}\"");
                     break;
                 case "HYB":
