@@ -20,11 +20,11 @@ namespace UserInfo
 
         private void set_PhoneIP()
         {
-            foreach (var item in PhoneIP.Items)
+            foreach (ComboBoxItem item in PhoneIP.Items)
             {
-                if ( ((ComboBoxItem)item).Tag.ToString() == Username.Text )
+                if ( item.Tag.ToString() == Username.Text )
                 {
-                    ((ComboBoxItem)item).IsSelected = true;
+                    item.IsSelected = true;
                 }
             }
         }

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Web;
 using System.Windows.Input;
-using ICSharpCode.AvalonEdit;
 using System.Windows.Media.Imaging;
 using System.DirectoryServices;
 using System.Diagnostics;
@@ -223,8 +222,7 @@ namespace UserInfo
         {
             ShowNotepad();
             //Add Name to notepad.
-            TextEditor tmpText = App_Class.notepad.MessageContent;
-            tmpText.Text += "Name: " + Name_Textbox.Text + Environment.NewLine;
+            App_Class.notepad.MessageContent.Text += "Name: " + Name_Textbox.Text + Environment.NewLine;
         }
 
         private void Computers_Label_MouseUp(object sender, MouseButtonEventArgs e)
@@ -237,8 +235,7 @@ namespace UserInfo
             {
                 ShowNotepad();
                 //add Computer list to notepad without blank computers.
-                TextEditor tmpText = App_Class.notepad.MessageContent;
-                tmpText.Text += "Computers: " + List_Computers() + Environment.NewLine;
+                App_Class.notepad.MessageContent.Text += "Computers: " + List_Computers() + Environment.NewLine;
             }
         }
 
@@ -263,24 +260,21 @@ namespace UserInfo
         {
             ShowNotepad();
 
-            TextEditor tmpText = App_Class.notepad.MessageContent;
-            tmpText.Text += "Location: " + Location_Textbox.Text + Environment.NewLine;
+            App_Class.notepad.MessageContent.Text += "Location: " + Location_Textbox.Text + Environment.NewLine;
         }
 
         private void IPPhone_Label_MouseUp(object sender, MouseButtonEventArgs e)
         {
             ShowNotepad();
             //Add IP phone number
-            TextEditor tmpText = App_Class.notepad.MessageContent;
-            tmpText.Text += "IP Phone: " + Ext_Textbox.Text + Environment.NewLine;
+            App_Class.notepad.MessageContent.Text += "IP Phone: " + Ext_Textbox.Text + Environment.NewLine;
         }
 
         private void Email_Label_MouseUp(object sender, MouseButtonEventArgs e)
         {
             ShowNotepad();
             //Add email
-            TextEditor tmpText = App_Class.notepad.MessageContent;
-            tmpText.Text += "Email: " + Email_Textbox.Text + Environment.NewLine;
+            App_Class.notepad.MessageContent.Text += "Email: " + Email_Textbox.Text + Environment.NewLine;
         }
 
         private void Commands_ComboBox_KeyDown(object sender, KeyEventArgs e)
