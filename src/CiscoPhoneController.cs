@@ -10,7 +10,7 @@ namespace UserInfo
         public static string SendCommand(string Address, string Command)
         {
             string result = string.Empty;
-            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(string.Format("http://" + Address + "/CGI/Execute"));
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create("http://" + Address + "/CGI/Execute");
             request.Timeout = 30000;
             request.Method = "POST";
             request.Accept = "*/*";

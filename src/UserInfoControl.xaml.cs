@@ -140,7 +140,7 @@ namespace UserInfo
         {
             try
             {
-                ProcessStartInfo ci = new ProcessStartInfo($"CISCOIM://{Email_Textbox.Text}"); ;
+                ProcessStartInfo ci = new ProcessStartInfo($"CISCOIM://{Email_Textbox.Text}");
                 ci.UseShellExecute = true;
                 Process.Start(ci);
             }
@@ -154,7 +154,7 @@ namespace UserInfo
         {
             try
             {
-                string url = string.Format($"mailto:{Email_Textbox.Text}");
+                string url = $"mailto:{Email_Textbox.Text}";
                 Process.Start(url);
             }
             catch (Exception)
